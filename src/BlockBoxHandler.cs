@@ -58,9 +58,8 @@ public class BlockBoxHandler : MonoBehaviour,IHandlerBase, IWidget
         boxImage.gameObject.transform.localPosition = new Vector3(-1.3f, -1.3f, -10);
         if (!rotation)
         {
-            // Range(0, 1) with int arguments excludes the upper bound and always returns 0, so the
-            // spin is always -800; the rotation flag makes it run only once per fall.
-            gameObject.Rotate(UnityEngine.Random.Range(0, 1) == 0 ? -800 : 800 , 2);
+            // The rotation flag makes the spin run only once per fall.
+            gameObject.Rotate(UnityEngine.Random.Range(0, 2) == 0 ? -800 : 800 , 2);
             rotation = true;
         }
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// A script made from its prefab with Widget.Create.
+/// </summary>
+public interface IWidget
+{
+}

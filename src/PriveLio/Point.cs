@@ -1,0 +1,17 @@
+namespace PriveLio
+{
+    /// <summary>
+    /// A board cell.
+    /// </summary>
+    public struct Point
+    {
+        public int x;
+        public int y;
+
+        public Point(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+    }
+}
