@@ -115,6 +115,18 @@ public class BlockBoxTests
         Game.Frames(5);
         Assert.Equal(stopped, block.transform.position.y);
 
+        // Pieces tumble either way.
+        System.Collections.Generic.HashSet<float> turns = new System.Collections.Generic.HashSet<float>();
+        for (int i = 0; i < 30; i++)
+        {
+            BlockBoxHandler piece = Block("Klotski", false, 0, 0, 0);
+            piece.isDestory = true;
+            Game.Frames(2);
+            turns.Add(System.Math.Sign(piece.transform.localRotation.eulerAngles.z));
+            Object.Destroy(piece.gameObject);
+        }
+        Assert.Equal(2, turns.Count);
+
         Game.Root.currentLevel = package.levels[7];
         BlockBoxHandler rising = Block("Klotski", false, 0, 0, 0);
         rising.isDestory = true;

@@ -84,6 +84,7 @@ public class LevelSceneTests
         Assert.True(Game.Shown(Page0 + "Level0/crown"));
 
         Assert.True(Game.Shown(Page0 + "Level1/text"));
+        Assert.False(Game.Shown(Page0 + "Level1/crown"));
         Assert.Contains("\"unlock\":true", PlayerPrefs.GetString("Level1_0_1"));
 
         Assert.False(Game.Shown(Page0 + "Level2/text"));
@@ -189,6 +190,7 @@ public class LevelSceneTests
         Assert.False(Game.Shown(Page0 + "Level1/text"));
         Game.Frames(16);
         Assert.True(Game.Shown(Page0 + "Level1/text"));
+        Assert.False(Game.Shown(Page0 + "Level1/crown"));
         Assert.False(Game.Shown(Page0 + "Level1/challenge"));
     }
 }

@@ -138,6 +138,7 @@ public class MainSceneTests
         Assert.NotNull(GameObject.Find("StorePopup"));
         Game.Escape();
         Assert.Null(GameObject.Find("StorePopup"));
+        Assert.False(Scene.IsBlocked);
 
         Game.Tap("MainScene", "OnClickRate");
         Assert.Contains("Popup: ReviewPopup False", Game.log.ToString());

@@ -61,6 +61,7 @@ public class WorldMapTests
         Assert.False(Game.Shown(Map + "level0/star3"));
         Assert.True(Game.Shown(Map + "level0/crown"));
         Assert.True(Game.Shown(Map + "level1/lockBG"));
+        Assert.False(Game.Shown(Map + "level1/crown"));
         Assert.False(GameObject.Find(Map + "level1").GetComponent<Collider>().enabled);
         Assert.True(Game.Shown(Map + "level4/fire"));
         Assert.True(Game.Shown(Map + "level9/hardTitleBG"));
