@@ -246,11 +246,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool started;
 
@@ -462,7 +458,7 @@ namespace UnityEngine
         public Vector3 size;
     }
 
-    public class Camera : Behaviour
+    public class Camera : Component
     {
     }
 
