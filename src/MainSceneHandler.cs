@@ -14,6 +14,7 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     private GameObject curtain;
     public GameObject btnPlay;
     bool isFacebookPopupView = false;
+    Holoville.HOTween.Sequence sq;
 
     public void DoDataExchange()
     {
@@ -26,9 +27,9 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
         btnPlay.transform.localRotation = Quaternion.identity;
 
-        // Loops(-1) repeats the wobble and scale tween forever; rotation is reset first so each
-        // entry starts from the same pose.
-        Holoville.HOTween.Sequence sq = new Holoville.HOTween.Sequence(new SequenceParms().Loops(-1));
+        // Loops(-1) repeats the wobble and scale tween until the scene is left; rotation is reset
+        // first so each entry starts from the same pose.
+        sq = new Holoville.HOTween.Sequence(new SequenceParms().Loops(-1));
         sq.Append(HOTween.From(btnPlay.transform, 3f, new TweenParms().Prop("localRotation", new PlugQuaternion(new Vector3(0, 0, 10), false)).Ease(EaseType.EaseOutElastic, 0.1f, 0.15f)));
         sq.Append(HOTween.To(btnPlay.transform, 3.0f, new TweenParms().Prop("localScale", Vector3.one).Ease(EaseType.EaseInBack)));
         sq.Play();
@@ -39,6 +40,7 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     public void OnLeaveScene()
     {
         InputManager.onEscape -= OnMsgEscape;
+        sq.Kill();
     }
 
     void OnClick_Play()

@@ -96,6 +96,11 @@ namespace Holoville.HOTween
             Goto(elapsed >= total ? Duration : elapsed % Duration);
             return elapsed < total;
         }
+
+        public void Kill()
+        {
+            HOTween.running.Remove(this);
+        }
     }
 
     public class Tweener : ABSTweenComponent
