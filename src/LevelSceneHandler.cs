@@ -143,9 +143,9 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
 
             // Levels are numbered across pages, so page 2 starts at levelIndex 40 and maps to
             // targetNum 0.
-            int perfixNum = pageIndex * 20;
+            int prefixNum = pageIndex * 20;
 
-            int targetNum = levelIndex - perfixNum;
+            int targetNum = levelIndex - prefixNum;
 
             int getFocusNum = targetNum - 1;
 
@@ -155,12 +155,12 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
             // checks level 19 of page 0 itself.
             if (getFocusNum < 0)
             {
-                int prevPageNUm = pageIndex - 1;
-                if (prevPageNUm <= 0)
+                int prevPageNum = pageIndex - 1;
+                if (prevPageNum <= 0)
                 {
-                    prevPageNUm = 0;
+                    prevPageNum = 0;
                 }
-                int prevLastFocus = DataContainer<Data.Root>.Data.currentPackageset.packages[prevPageNUm].levels[19].record.bestmove;
+                int prevLastFocus = DataContainer<Data.Root>.Data.currentPackageset.packages[prevPageNum].levels[19].record.bestmove;
                 
                 // A bestmove below 9999 counts as cleared; 9999 marks a level never finished.
                 if (prevLastFocus < 9999)

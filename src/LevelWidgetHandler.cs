@@ -176,8 +176,8 @@ public class LevelWidgetHandler : MonoBehaviour,IHandlerBase, IWidget
 			Sound.Play("button_2", 1, 1, false);
 		}
 
-        LevelSceneHandler handelr = Scene.FindSceneRoot(this.transform.parent.gameObject).GetComponent<LevelSceneHandler>();
-        handelr.OnClick_stage(this);        
+        LevelSceneHandler handler = Scene.FindSceneRoot(this.transform.parent.gameObject).GetComponent<LevelSceneHandler>();
+        handler.OnClick_stage(this);        
     }
 
     /// <summary>

@@ -270,11 +270,11 @@ public class WorldMapLevelWidgetHandler : MonoBehaviour, IHandlerBase, IWidget
         thumbnailPos = thumbnail.transform.localPosition;
         startThumbnailPos = thumbnailPos;
 
-        MeshFilter meshFillter = mesh.GetComponent<MeshFilter>();
+        MeshFilter meshFilter = mesh.GetComponent<MeshFilter>();
         // The mesh path is the package name, the package-set number and the 0-based level number,
         // for example "thumb/lv_thumb_" + name + "_2_0". If no asset exists, the cast gives null
         // and the mesh is cleared.
-        meshFillter.mesh = Resources.Load("thumb/lv_thumb_" + name + "_" + number + "_" + levelNumber) as Mesh;
+        meshFilter.mesh = Resources.Load("thumb/lv_thumb_" + name + "_" + number + "_" + levelNumber) as Mesh;
     }
 
     void OnClick_Self()
