@@ -33,7 +33,7 @@ public class BlockBoxHandler : MonoBehaviour,IHandlerBase, IWidget
 
     private float g = -0.3f;
 
-    private bool rotation;
+    private bool isRotated;
     public Vector3 velocity = Vector3.one;
     private float time;
 
@@ -56,11 +56,11 @@ public class BlockBoxHandler : MonoBehaviour,IHandlerBase, IWidget
         // Shifts the image by -1.3 on x and y while falling, so the sprite is re-centred under the
         // object as it spins.
         boxImage.gameObject.transform.localPosition = new Vector3(-1.3f, -1.3f, -10);
-        if (!rotation)
+        if (!isRotated)
         {
-            // The rotation flag makes the spin run only once per fall.
+            // The isRotated flag makes the spin run only once per fall.
             gameObject.Rotate(UnityEngine.Random.Range(0, 2) == 0 ? -800 : 800 , 2);
-            rotation = true;
+            isRotated = true;
         }
 
         // time keeps growing, so both the velocity change and the step per frame grow each frame,
@@ -95,7 +95,7 @@ public class BlockBoxHandler : MonoBehaviour,IHandlerBase, IWidget
     public void SetData(Point[] _currentPoint, bool _isClearBox, int moveTypeIndex)
     {
         time = 0;
-        rotation = false;
+        isRotated = false;
         isDestory = false;
         velocity = Vector3.one;
 

@@ -70,7 +70,7 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
 
     public void OnUpdatePage(tk2dUIScrollPage scrollPage, GameObject page, int pageIndex)
     {
-        GameObject classicC = page.transform.Find("Set").gameObject;
+        GameObject classicSet = page.transform.Find("Set").gameObject;
         // Pages 0 to 6 are lettered A to G; any later page falls back to "A".
         string titleStr = "A";
         if (pageIndex == 0)
@@ -109,21 +109,21 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
         // name plus letter.
         if (DataContainer<Data.Root>.Data.currentPackageset.name.Equals("Klotski"))
         {
-            classicC.SetActive(true);
+            classicSet.SetActive(true);
             page.transform.Find("title").gameObject.SetActive(false);
             page.transform.Find("classicTitle").gameObject.SetActive(true);
-            tk2dTextMesh titleB = page.transform.Find("classicTitle").gameObject.GetComponent<tk2dTextMesh>();
-            titleB.text = titleStr;
-            titleB.Commit();
+            tk2dTextMesh classicTitle = page.transform.Find("classicTitle").gameObject.GetComponent<tk2dTextMesh>();
+            classicTitle.text = titleStr;
+            classicTitle.Commit();
         }
         else
         {
-            classicC.SetActive(false);
+            classicSet.SetActive(false);
             page.transform.Find("title").gameObject.SetActive(true);
             page.transform.Find("classicTitle").gameObject.SetActive(false);
-            tk2dTextMesh titleA = page.transform.Find("title").gameObject.GetComponent<tk2dTextMesh>();
-            titleA.text = DataContainer<Data.Root>.Data.currentPackageset.name + " " + titleStr;
-            titleA.Commit();
+            tk2dTextMesh title = page.transform.Find("title").gameObject.GetComponent<tk2dTextMesh>();
+            title.text = DataContainer<Data.Root>.Data.currentPackageset.name + " " + titleStr;
+            title.Commit();
         }
     }
 
@@ -147,31 +147,31 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
 
             int targetNum = levelIndex - prefixNum;
 
-            int getFocusNum = targetNum - 1;
+            int prevTargetNum = targetNum - 1;
 
             bool setUnlock = false;
 
             // The first level of a page follows level 19 of the previous page; on page 0 this
             // checks level 19 of page 0 itself.
-            if (getFocusNum < 0)
+            if (prevTargetNum < 0)
             {
                 int prevPageNum = pageIndex - 1;
                 if (prevPageNum <= 0)
                 {
                     prevPageNum = 0;
                 }
-                int prevLastFocus = DataContainer<Data.Root>.Data.currentPackageset.packages[prevPageNum].levels[19].record.bestmove;
+                int prevLastBestmove = DataContainer<Data.Root>.Data.currentPackageset.packages[prevPageNum].levels[19].record.bestmove;
                 
                 // A bestmove below 9999 counts as cleared; 9999 marks a level never finished.
-                if (prevLastFocus < 9999)
+                if (prevLastBestmove < 9999)
                 {
                     setUnlock = true;
                 }
             }
             else
             {
-                int focusBestmove = DataContainer<Data.Root>.Data.currentPackageset.packages[pageIndex].levels[getFocusNum].record.bestmove;
-                if (focusBestmove < 9999)
+                int prevBestmove = DataContainer<Data.Root>.Data.currentPackageset.packages[pageIndex].levels[prevTargetNum].record.bestmove;
+                if (prevBestmove < 9999)
                 {
                     setUnlock = true;
                 }

@@ -59,21 +59,21 @@ public class LevelWorldMapSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     {
         //세로방향 길이
         int ignoreCount = 0;
-        float gh = 5f;
+        float rowHeight = 5f;
         if (DataContainer<Data.Root>.Data.currentPackageset.name.Equals("Master"))
         {
-            gh = 5.25f;
+            rowHeight = 5.25f;
         }
         else
         {
-            gh = 5f;
+            rowHeight = 5f;
         }
 
         int currentLineCount = 0;
 
         // Counts rows of three from the last level down to the resume level, so the content
         // scrolls to the row holding it; with 9 levels and resume level 3, i runs 9 to 4 and finds
-        // two rows, giving y = 10 with gh 5.
+        // two rows, giving y = 10 with rowHeight 5.
         for (int i = DataContainer<Data.Root>.Data.currentPackage.levels.Length - ignoreCount; i >= 1; i--)
         {
             if (i % 3 == 0)
@@ -87,10 +87,10 @@ public class LevelWorldMapSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             }
         }
 
-        float newPos = (currentLineCount) * gh;
-        Vector3 vv = contentsArea.transform.localPosition;
-        vv.y = newPos;
-        contentsArea.transform.localPosition = vv;
+        float newPos = (currentLineCount) * rowHeight;
+        Vector3 contentsPos = contentsArea.transform.localPosition;
+        contentsPos.y = newPos;
+        contentsArea.transform.localPosition = contentsPos;
     }
 
     void SetTotalStar()
@@ -130,16 +130,16 @@ public class LevelWorldMapSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         bool isUp = false;
         // Each row is 5.5 units tall; the "Master" set is longer, so it starts lower and scrolls
         // further.
-        float gh = 5.5f;
+        float rowHeight = 5.5f;
         int lineCount = 1;
         int posX = 0;
-        int cha = 0;
+        int levelOrder = 0;
 
         string lineState = string.Empty;
 
         for (int i = 0; i < DataContainer<Data.Root>.Data.currentPackage.levels.Length - ignoreCount; i++)
         {
-            cha++;
+            levelOrder++;
             Vector3 pos = Vector3.zero;
             // Every third level starts a new row and flips direction, giving a snake layout.
             if (i % 3 == 0 && i > 0)
@@ -157,7 +157,7 @@ public class LevelWorldMapSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             }
             // The third level of each row draws its link upward to the next row instead of
             // sideways.
-            if (cha % 3 == 0)
+            if (levelOrder % 3 == 0)
             {
                 isUp = true;
             }
@@ -190,7 +190,7 @@ public class LevelWorldMapSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 
             isUp = false;
 
-            pos.y = (lineCount * gh) - startPosY;
+            pos.y = (lineCount * rowHeight) - startPosY;
             pos.z = -1;
 
             // Existing widgets are reused by index; only missing ones are created.

@@ -174,15 +174,15 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         }
         else
         {
-            DateTime myDay;
-            myDay = new DateTime();
+            DateTime startDateTime;
+            startDateTime = new DateTime();
             DateTime now = DateTime.Now;
             TimeSpan timeSpan;
 
             // An unparsable date counts as one day elapsed.
-            if (DateTime.TryParse(startDate, out myDay))
+            if (DateTime.TryParse(startDate, out startDateTime))
             {
-                timeSpan = now - myDay;
+                timeSpan = now - startDateTime;
             }
             else
             {
@@ -211,13 +211,13 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
                 }
                 else
                 {
-                    DateTime presentDateTimeData;
-                    presentDateTimeData = new DateTime();
+                    DateTime presentDateTime;
+                    presentDateTime = new DateTime();
                     TimeSpan span;
 
-                    if (DateTime.TryParse(presentDate, out presentDateTimeData))
+                    if (DateTime.TryParse(presentDate, out presentDateTime))
                     {
-                        span = now - presentDateTimeData;
+                        span = now - presentDateTime;
                     }
                     else
                     {
