@@ -196,7 +196,7 @@ public class LevelWorldMapSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
             // Existing widgets are reused by index; only missing ones are created.
             if (LevelWidgets.Count - 1 < i)
             {
-                WorldMapLevelWidgetHandler newStageWidget = Widget.Create<WorldMapLevelWidgetHandler>() as WorldMapLevelWidgetHandler;
+                WorldMapLevelWidgetHandler newStageWidget = Widget.Create<WorldMapLevelWidgetHandler>();
                 newStageWidget.transform.parent = contentsArea.transform;
                 newStageWidget.transform.localPosition = pos;
                 newStageWidget.name = "level" + DataContainer<Data.Root>.Data.currentPackage.levels[i].num;

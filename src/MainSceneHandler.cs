@@ -175,7 +175,6 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         else
         {
             DateTime startDateTime;
-            startDateTime = new DateTime();
             DateTime now = DateTime.Now;
             TimeSpan timeSpan;
 
@@ -212,7 +211,6 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
                 else
                 {
                     DateTime presentDateTime;
-                    presentDateTime = new DateTime();
                     TimeSpan span;
 
                     if (DateTime.TryParse(presentDate, out presentDateTime))

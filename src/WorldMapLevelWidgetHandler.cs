@@ -103,8 +103,7 @@ public class WorldMapLevelWidgetHandler : MonoBehaviour, IHandlerBase, IWidget
         lineUp.gameObject.SetActive(false);
         lineDown.gameObject.SetActive(false);
 
-        int levelCount = 0;
-        levelCount = DataContainer<Data.Root>.Data.currentPackage.levels.Length;
+        int levelCount = DataContainer<Data.Root>.Data.currentPackage.levels.Length;
 
         if (levelCount - 1 == data.num)
         {
@@ -253,8 +252,7 @@ public class WorldMapLevelWidgetHandler : MonoBehaviour, IHandlerBase, IWidget
             reverseIconUp.SetActive(true);
             reverseIconDown.SetActive(true);
 
-            Quaternion rotation = Quaternion.Euler(0, 0, 180);
-            thumbnail.transform.rotation = rotation;
+            thumbnail.transform.rotation = Quaternion.Euler(0, 0, 180);
             thumbnail.transform.localPosition = new Vector3(0.83f, 1.17f, -1f);
         }
         else
