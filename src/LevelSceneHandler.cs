@@ -143,7 +143,7 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
 
             // Levels are numbered across pages, so page 2 starts at levelIndex 40 and maps to
             // targetNum 0.
-            int prefixNum = pageIndex * 20;
+            int prefixNum = pageIndex * tk2dUIScrollPage.LevelsPerPage;
 
             int targetNum = levelIndex - prefixNum;
 

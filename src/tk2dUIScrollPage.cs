@@ -11,7 +11,7 @@ public class tk2dUIScrollPage : MonoBehaviour
     public GameObject pagePrefab;
     public GameObject levelPrefab;
 
-    private const int LevelsPerPage = 20;
+    public const int LevelsPerPage = 20;
 
     private List<GameObject> pages = new List<GameObject>();
     private int currentPage = -1;
